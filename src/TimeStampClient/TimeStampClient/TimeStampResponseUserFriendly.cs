@@ -1,3 +1,4 @@
+using Algorithms;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
 using Org.BouncyCastle.Asn1.Tsp;
@@ -56,7 +57,7 @@ namespace DataModel
 
                 //Dobijanje certifikata TSA-a.
                 object certAsObject = null;
-                foreach (object it in ((X509CollectionStore)timeStampResponse.TimeStampToken.GetCertificates("Collection")).GetMatches(timeStampResponse.TimeStampToken.SignerID))
+                foreach (object it in ((IX509Store)timeStampResponse.TimeStampToken.GetCertificates("Collection")).GetMatches(timeStampResponse.TimeStampToken.SignerID))
                 { certAsObject = it; }
 
                 string TSTAlgorithm = "N/A";
@@ -160,7 +161,7 @@ namespace DataModel
 
                 //Dobijanje certifikata TSA-a.
                 object certAsObject = null;
-                foreach (object it in ((X509CollectionStore)timeStampToken.GetCertificates("Collection")).GetMatches(null))
+                foreach (object it in ((IX509Store)timeStampToken.GetCertificates("Collection")).GetMatches(null))
                 { certAsObject = it; }
 
                 string TSTAlgorithm = "N/A";
@@ -252,6 +253,7 @@ namespace DataModel
             X509V2AttributeCertificate x509V2AttributeCertificate = TimeStampResponseUserFriendly.GetDerSequenceDataFromTimeStampToken(timeStampResponse.TimeStampToken);
             if (x509V2AttributeCertificate != null)
             {
+                this.TacInfoBytes = x509V2AttributeCertificate.GetEncoded();
                 tacInfo = new TacInfo();
                 tacInfo.Holder = x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString();
                 tacInfo.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest());
@@ -288,6 +290,7 @@ namespace DataModel
             X509V2AttributeCertificate x509V2AttributeCertificate = TimeStampResponseUserFriendly.GetDerSequenceDataFromTimeStampToken(timeStampToken);
             if (x509V2AttributeCertificate != null)
             {
+                this.TacInfoBytes = x509V2AttributeCertificate.GetEncoded();
                 tacInfo = new TacInfo();
                 tacInfo.Holder = x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString();
                 tacInfo.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest());
