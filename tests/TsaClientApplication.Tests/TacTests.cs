@@ -22,10 +22,13 @@ namespace TsaClientApplication.Tests
         static readonly DateTime ValidFrom = new DateTime(2026, 11, 1, 0, 0, 0, DateTimeKind.Utc);
         static readonly byte[] HolderDigest = { 1, 2, 3, 255 };
 
-        static TimeStampResponse Response(bool withTac)
+        /// <summary>A granted response whose token carries the TSA certificate and its root, and a TAC when asked.</summary>
+        internal static TimeStampResponse Response(bool withTac)
         {
+            var rootKey = TestPki.NewKey();
             var key = TestPki.NewKey();
-            var tsa = TestPki.Certificate("CN=TSA", "CN=TSA", key.Public, key.Private, TestPki.TimeStamping);
+            var root = TestPki.Certificate("CN=Root CA", "CN=Root CA", rootKey.Public, rootKey.Private);
+            var tsa = TestPki.Certificate("CN=TSA", "CN=Root CA", key.Public, rootKey.Private, TestPki.TimeStamping);
             CmsAttributeTable unsignedAttributes = null;
             if (withTac)
             {
@@ -49,8 +52,10 @@ namespace TsaClientApplication.Tests
                     new CmsAttribute(new DerObjectIdentifier("1.2.3.98"), new DerSet(Asn1Object.FromByteArray(tac.GetEncoded())))));
             }
             var tokenGenerator = new TimeStampTokenGenerator(key.Private, tsa, TspAlgorithms.Sha256, "1.2.3.4", null, unsignedAttributes);
-            tokenGenerator.SetCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { tsa })));
-            var request = new TimeStampRequestGenerator().Generate(TspAlgorithms.Sha256, new byte[32]);
+            tokenGenerator.SetCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { tsa, root })));
+            var requestGenerator = new TimeStampRequestGenerator();
+            requestGenerator.SetCertReq(true);
+            var request = requestGenerator.Generate(TspAlgorithms.Sha256, new byte[32]);
             var response = new TimeStampResponseGenerator(tokenGenerator, TspAlgorithms.Allowed).Generate(request, BigInteger.One, DateTime.UtcNow);
             return new TimeStampResponse(response.GetEncoded());
         }

@@ -24,7 +24,7 @@ namespace TsaClientApplication.Tests
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
             int status = -1;
             TimeStampResponse response = null;
-            var captions = TsaStandIn.AnsweringDialogs(true, () => response = GetTsaToken(TsaStandIn.Address, ClientAuthorizationType.Anonymous, "", out status, Path.Combine(folder, "dokument.txt")));
+            var captions = ModalDialogs.Answer(() => response = GetTsaToken(TsaStandIn.Address, ClientAuthorizationType.Anonymous, "", out status, Path.Combine(folder, "dokument.txt")), "Save");
 
             Assert.Equal(new[] { "Obaveštenje" }, captions);
             var saved = new TimeStampRequest(File.ReadAllBytes(Directory.GetFiles(folder, "dokument.txt-TSA-Request*")[0]));
@@ -51,12 +51,12 @@ namespace TsaClientApplication.Tests
         public void GetTsaTokenWithUserNameAndPassword()
         {
             int status = -1;
-            var captions = TsaStandIn.AnsweringDialogs(false, () => GetTsaToken(TsaStandIn.LoginAddress, ClientAuthorizationType.UsernamePassword, TsaStandIn.Password, out status));
+            var captions = ModalDialogs.Answer(() => GetTsaToken(TsaStandIn.LoginAddress, ClientAuthorizationType.UsernamePassword, TsaStandIn.Password, out status));
             Assert.Empty(captions);
             Assert.Equal((int)TimestampOperationStatus.Success, status);
 
             WebException refused = null;
-            TsaStandIn.AnsweringDialogs(false, () => refused = Assert.Throws<WebException>(() => GetTsaToken(TsaStandIn.LoginAddress, ClientAuthorizationType.UsernamePassword, "pogresna", out status)));
+            ModalDialogs.Answer(() => refused = Assert.Throws<WebException>(() => GetTsaToken(TsaStandIn.LoginAddress, ClientAuthorizationType.UsernamePassword, "pogresna", out status)));
             Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)refused.Response).StatusCode);
         }
 

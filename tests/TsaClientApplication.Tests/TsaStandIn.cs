@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Windows.Forms;
 
 namespace TsaClientApplication.Tests
 {
@@ -32,36 +30,6 @@ namespace TsaClientApplication.Tests
                 Process.Start("kill", server.Id.ToString()).WaitForExit(); // SIGTERM: the stand-in removes its folder
             foreach (var server in servers)
                 server.WaitForExit();
-        }
-
-        /// <summary>Runs a call that opens modal dialogs on this thread, answering them as a user would: the save dialog
-        /// with Save (or Cancel), a message box with OK. Returns the message boxes' captions.</summary>
-        public static List<string> AnsweringDialogs(bool save, Action call)
-        {
-            var captions = new List<string>();
-            using (var timer = new Timer { Interval = 300 })
-            {
-                timer.Tick += (sender, e) =>
-                {
-                    foreach (Form form in Application.OpenForms)
-                    {
-                        if (!form.Modal)
-                            continue;
-                        foreach (Control control in form.Controls)
-                            if (control is Button && control.Text == (save ? "Save" : "Cancel"))
-                            {
-                                ((Button)control).PerformClick();
-                                return;
-                            }
-                        captions.Add(form.Text);
-                        form.Close();
-                        return;
-                    }
-                };
-                timer.Start();
-                call();
-            }
-            return captions;
         }
     }
 }
