@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for a TSA server (RFC 3161 over HTTP) for the TSA client; openssl's `ts -reply` does the real work.
 
-On start it makes a root CA, a subordinate CA and a TSA certificate in a temporary folder, then answers each POST
+On start it makes a root CA, a subordinate CA and a TSA certificate in a temporary folder, then answers each POST to /tsa
 (also one sent through a proxy, with an absolute URI) with openssl's DER reply, application/timestamp-reply.
 Usage: tsa_server.py [PORT] [--user NAME --password PASSWORD]   (PORT: by default the one in the settings)
 """
@@ -60,6 +60,9 @@ class Handler(http.server.BaseHTTPRequestHandler):
 
     def do_POST(self):
         query = self.rfile.read(int(self.headers.get("Content-Length", 0)))
+        if urllib.parse.urlparse(self.path).path != "/tsa":
+            self.send_error(404)
+            return
         if self.credentials and self.headers.get("Authorization") != "Basic " + self.credentials:
             self.send_response(401)
             self.send_header("WWW-Authenticate", 'Basic realm="TSA"')

@@ -36,7 +36,7 @@ namespace TsaClientApplication
         {
             get
             {
-                return ConfigurationManager.AppSettings["TsaServerAddress"] ?? string.Empty;
+                return GetAvailableServerAddresses()[0];
             }
         }
 
@@ -343,7 +343,7 @@ namespace TsaClientApplication
                 try
                 {
                     encodedToken = Convert.ToBase64String(response.GetEncoded());
-        
+                    response.Validate(request);
                     if (response.Status == 0)
                     {
                         statusValue = (int)Util.TimestampOperationStatus.Success;
@@ -353,6 +353,10 @@ namespace TsaClientApplication
                     {
                         statusValue = (int)Util.TimestampOperationStatus.Error;
                     }
+                }
+                catch (TspValidationException)
+                {
+                    statusValue = (int)Util.TimestampOperationStatus.InvalidResponse;
                 }
                 catch (Exception ex)
                 {

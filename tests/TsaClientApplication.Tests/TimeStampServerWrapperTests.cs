@@ -61,6 +61,25 @@ namespace TsaClientApplication.Tests
         }
 
         [Fact]
+        public void GetTsaTokenResponseForAnotherRequestIsInvalid()
+        {
+            // a server that answers with a token for another hash and without the nonce
+            var reply = TacTests.Response(false).GetEncoded();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:3163/tsa/");
+            listener.Start();
+            listener.GetContextAsync().ContinueWith(request =>
+            {
+                request.Result.Response.OutputStream.Write(reply, 0, reply.Length);
+                request.Result.Response.Close();
+            });
+            int status = -1;
+            ModalDialogs.Answer(() => GetTsaToken("http://127.0.0.1:3163/tsa/", ClientAuthorizationType.Anonymous, "", out status));
+            listener.Close();
+            Assert.Equal((int)TimestampOperationStatus.InvalidResponse, status);
+        }
+
+        [Fact]
         public void InvalidPolicyOidIsRefusedBeforeSending()
         {
             int status;
@@ -75,6 +94,25 @@ namespace TsaClientApplication.Tests
             var response = new TimeStampServerWrapper().GetTsaTokenObject(Hash, "SHA256", 7, "1.2.3.4.2", true, out status);
             Assert.Equal((int)TimestampOperationStatus.Success, status);
             Assert.Equal("1.2.3.4.2", response.TimeStampToken.TimeStampInfo.Policy);
+        }
+
+        [Fact]
+        public void GetTsaTokenObjectGoesToTheFirstOfSeveralConfiguredServers()
+        {
+            var settings = Path.GetTempFileName();
+            File.WriteAllText(settings, File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace(TsaStandIn.Address, TsaStandIn.Address + ";" + TsaStandIn.LoginAddress));
+            var domain = AppDomain.CreateDomain("settings", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = settings });
+            domain.DoCallBack(GetTsaTokenObjectFromConfiguredServer);
+            Assert.Equal((int)TimestampOperationStatus.Success, domain.GetData("status"));
+            AppDomain.Unload(domain);
+            File.Delete(settings);
+        }
+
+        static void GetTsaTokenObjectFromConfiguredServer()
+        {
+            int status;
+            new TimeStampServerWrapper().GetTsaTokenObject(Hash, "SHA256", 7, "", true, out status);
+            AppDomain.CurrentDomain.SetData("status", status);
         }
 
         [Fact]
