@@ -254,7 +254,10 @@ namespace DataModel
             string[] splitArrayJMBG = splitArray[splitArray.Length - 1].Split('-');
 
             PersonName = splitArray[0];
-            PersonSurname = splitArray[1];
+            if (splitArray.Length > 1)
+            {
+                PersonSurname = splitArray[1];
+            }
             if (splitArrayJMBG.Length == 2)
             {
                 PersonJmbg = splitArrayJMBG[1];
@@ -293,8 +296,15 @@ namespace DataModel
                 if (splitString[organisationDigit].StartsWith("OU"))
                 {
                     string testString = splitString[organisationDigit].Split('=')[1];
-                    OrganisationName = testString.Substring(0, testString.Length - 8).Trim();
-                    OrganisationCode = testString.Substring(testString.Length - 8);
+                    if (testString.Length < 8)
+                    {
+                        OrganisationName = testString.Trim();
+                    }
+                    else
+                    {
+                        OrganisationName = testString.Substring(0, testString.Length - 8).Trim();
+                        OrganisationCode = testString.Substring(testString.Length - 8);
+                    }
                 }
             }
         }

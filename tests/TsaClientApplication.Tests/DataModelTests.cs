@@ -65,5 +65,21 @@ namespace TsaClientApplication.Tests
             Assert.Equal("12345678", data.OrganisationCode);
             Assert.Equal("petar@example.rs", data.Email);
         }
+
+        [Fact]
+        public void ClientCertificateWithOneWordNameAndShortOrganisationUnit()
+        {
+            var key = TestPki.NewKey();
+            var certificate = new X509Certificate2(TestPki.Certificate("C=RS, O=Firma, L=Beograd, OU=Kvalifikovani, OU=IT, CN=Petar", "CN=CA", key.Public, key.Private).GetEncoded());
+
+            var data = new ClientCertificateData();
+            data.FillDataFromCertificate(certificate);
+
+            Assert.Equal("Petar", data.PersonName);
+            Assert.Null(data.PersonSurname);
+            Assert.Equal("Kvalifikovani", data.PersonCertificateType);
+            Assert.Equal("IT", data.OrganisationName);
+            Assert.Null(data.OrganisationCode);
+        }
     }
 }
