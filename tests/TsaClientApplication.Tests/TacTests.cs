@@ -1,11 +1,16 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using DataModel;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Nist;
 using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.X509;
 using Org.BouncyCastle.X509.Store;
@@ -22,11 +27,12 @@ namespace TsaClientApplication.Tests
         static readonly DateTime ValidFrom = new DateTime(2026, 11, 1, 0, 0, 0, DateTimeKind.Utc);
         static readonly byte[] HolderDigest = { 1, 2, 3, 255 };
 
-        /// <summary>A granted response whose token carries the TSA certificate and its root, and a TAC when asked.</summary>
-        internal static TimeStampResponse Response(bool withTac)
+        /// <summary>A granted response whose token carries the TSA certificate and its root, and a TAC when asked
+        /// (by default with a holder that has both its name and the digest of its certificate).</summary>
+        internal static TimeStampResponse Response(bool withTac, AttributeCertificateHolder holder = null, AsymmetricCipherKeyPair key = null)
         {
             var rootKey = TestPki.NewKey();
-            var key = TestPki.NewKey();
+            key = key ?? TestPki.NewKey();
             var root = TestPki.Certificate("CN=Root CA", "CN=Root CA", rootKey.Public, rootKey.Private);
             var tsa = TestPki.Certificate("CN=TSA", "CN=Root CA", key.Public, rootKey.Private, TestPki.TimeStamping);
             CmsAttributeTable unsignedAttributes = null;
@@ -34,9 +40,9 @@ namespace TsaClientApplication.Tests
             {
                 var generator = new X509V2AttributeCertificateGenerator();
                 // a holder with both its name and the digest of its certificate; the public constructors take one or the other
-                var holder = new DerSequence(new DerTaggedObject(false, 1, new GeneralNames(new GeneralName(new X509Name("CN=TSA, O=Holder")))),
+                var bothHolder = new DerSequence(new DerTaggedObject(false, 1, new GeneralNames(new GeneralName(new X509Name("CN=TSA, O=Holder")))),
                     new DerTaggedObject(false, 2, new ObjectDigestInfo(ObjectDigestInfo.PublicKeyCert, null, new AlgorithmIdentifier(NistObjectIdentifiers.IdSha256), HolderDigest)));
-                generator.SetHolder((AttributeCertificateHolder)typeof(AttributeCertificateHolder).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Asn1Sequence) }, null).Invoke(new object[] { holder }));
+                generator.SetHolder(holder ?? (AttributeCertificateHolder)typeof(AttributeCertificateHolder).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Asn1Sequence) }, null).Invoke(new object[] { bothHolder }));
                 generator.SetIssuer(new AttributeCertificateIssuer(new X509Name("CN=TAC Issuer")));
                 generator.SetSerialNumber(BigInteger.ValueOf(77));
                 generator.SetNotBefore(ValidFrom);
@@ -94,6 +100,35 @@ namespace TsaClientApplication.Tests
                 Assert.Equal("sha256RSA", tac.SignatureAlgoritam);
                 Assert.Equal(77, new X509V2AttributeCertificate(friendly.GetTACInfoBytes()).SerialNumber.IntValue);
             }
+        }
+
+        [Fact]
+        public void TacHolderWithoutObjectDigest()
+        {
+            // a holder by its name alone, and one by its certificate's issuer and serial number alone
+            foreach (var holder in new[] { new AttributeCertificateHolder(new X509Name("CN=TSA, O=Holder")), new AttributeCertificateHolder(new X509Name("CN=Root CA"), BigInteger.ValueOf(5)) })
+            {
+                var response = Response(true, holder);
+                var tacs = FromResponseAndToken(response).Select(friendly => friendly.TacInfoData).ToList();
+                tacs.Add(TacInfo.Populate(TimeStampResponseUserFriendly.GetDerSequenceDataFromTimeStampToken(response.TimeStampToken)));
+                foreach (var tac in tacs)
+                {
+                    Assert.Equal(holder.GetEntityNames() != null ? "O=Holder,CN=TSA" : "", tac.HolderCustom);
+                    Assert.Equal("", tac.HolderThumbprint);
+                    Assert.Equal("CN=TAC Issuer", tac.Issuer);
+                }
+            }
+        }
+
+        [Fact]
+        public void SignatureAlgorithmWithoutFriendlyNameIsShownByItsOid()
+        {
+            var parameters = new DsaParametersGenerator();
+            parameters.Init(1024, 80, new SecureRandom());
+            var keys = new DsaKeyPairGenerator();
+            keys.Init(new DsaKeyGenerationParameters(new SecureRandom(), parameters.GenerateParameters()));
+            foreach (var friendly in FromResponseAndToken(Response(false, key: keys.GenerateKeyPair())))
+                Assert.Equal("2.16.840.1.101.3.4.3.2", friendly.TimeStampTokenInfo.TSTSignatureAlgoritm); // dsa-with-sha256
         }
 
         [Fact]

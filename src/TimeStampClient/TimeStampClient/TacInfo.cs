@@ -58,8 +58,8 @@ namespace DataModel
             TacInfo tac = new TacInfo();
             if (x509V2AttributeCertificate != null)
             {
-                tac.Holder = x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString();
-                tac.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest());
+                tac.Holder = x509V2AttributeCertificate.Holder.GetEntityNames() != null ? x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString() : string.Empty;
+                tac.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest() ?? new byte[0]);
                 tac.Version = x509V2AttributeCertificate.Version;
                 tac.ValidFrom = x509V2AttributeCertificate.NotBefore;
                 tac.ValidTo = x509V2AttributeCertificate.NotAfter;

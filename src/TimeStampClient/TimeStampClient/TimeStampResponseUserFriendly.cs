@@ -88,7 +88,11 @@ namespace DataModel
                     {
                     System.Security.Cryptography.Oid keyOid = new System.Security.Cryptography.Oid(tsaSignerInf.EncryptionAlgOid);
 
-                    if (keyOid.FriendlyName.EndsWith("RSA"))
+                    if (string.IsNullOrEmpty(keyOid.FriendlyName))
+                    {
+                        timeStampTokenSignatureAlgorithm = keyOid.Value;
+                    }
+                    else if (keyOid.FriendlyName.EndsWith("RSA"))
                     {
 
 
@@ -192,7 +196,11 @@ namespace DataModel
                 {
                     System.Security.Cryptography.Oid keyOid = new System.Security.Cryptography.Oid(tsaSignerInf.EncryptionAlgOid);
 
-                    if (keyOid.FriendlyName.EndsWith("RSA"))
+                    if (string.IsNullOrEmpty(keyOid.FriendlyName))
+                    {
+                        timeStampTokenSignatureAlgorithm = keyOid.Value;
+                    }
+                    else if (keyOid.FriendlyName.EndsWith("RSA"))
                     {
 
 
@@ -255,8 +263,8 @@ namespace DataModel
             {
                 this.TacInfoBytes = x509V2AttributeCertificate.GetEncoded();
                 tacInfo = new TacInfo();
-                tacInfo.Holder = x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString();
-                tacInfo.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest());
+                tacInfo.Holder = x509V2AttributeCertificate.Holder.GetEntityNames() != null ? x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString() : string.Empty;
+                tacInfo.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest() ?? new byte[0]);
                 tacInfo.Version = x509V2AttributeCertificate.Version;
                 tacInfo.ValidFrom = x509V2AttributeCertificate.NotBefore;
                 tacInfo.ValidTo = x509V2AttributeCertificate.NotAfter;
@@ -292,8 +300,8 @@ namespace DataModel
             {
                 this.TacInfoBytes = x509V2AttributeCertificate.GetEncoded();
                 tacInfo = new TacInfo();
-                tacInfo.Holder = x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString();
-                tacInfo.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest());
+                tacInfo.Holder = x509V2AttributeCertificate.Holder.GetEntityNames() != null ? x509V2AttributeCertificate.Holder.GetEntityNames()[0].ToString() : string.Empty;
+                tacInfo.HolderThumbprint = ByteArrayToHex(x509V2AttributeCertificate.Holder.GetObjectDigest() ?? new byte[0]);
                 tacInfo.Version = x509V2AttributeCertificate.Version;
                 tacInfo.ValidFrom = x509V2AttributeCertificate.NotBefore;
                 tacInfo.ValidTo = x509V2AttributeCertificate.NotAfter;
