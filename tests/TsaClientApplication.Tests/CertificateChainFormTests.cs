@@ -51,6 +51,13 @@ namespace TsaClientApplication.Tests
         }
 
         [Fact]
+        public void RevocationMessageBoxGivesBackTheButtonPressed()
+        {
+            // here the message box is stubs/tsamsgbox.c's, which is answered with OK (IDOK)
+            Assert.Equal(1, new TsaMsgBox().Show("Poruka", "Naslov", TsaMsgBoxIcon.Succed, TsaMsgBoxButton.OkCancel));
+        }
+
+        [Fact]
         public void SubjectIsShownWithItsCommonNameFirst()
         {
             var form = new CertificateChainForm();

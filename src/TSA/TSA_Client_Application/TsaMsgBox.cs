@@ -54,9 +54,7 @@ namespace TsaClientApplication
             oMSG.lpszIcon = (int)IconId;
             oMSG.lpszText = message;
 
-            MessageBoxIndirect(ref oMSG);
-
-            return 0;
+            return MessageBoxIndirect(ref oMSG);
         }
     }
 
