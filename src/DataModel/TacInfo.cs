@@ -71,7 +71,7 @@ namespace DataModel
                 {
                     Org.BouncyCastle.Asn1.X509.AttributeCertificate x509Obj = (Org.BouncyCastle.Asn1.X509.AttributeCertificate)x509V2AttributeCertificate.GetType().GetField("cert", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(x509V2AttributeCertificate);
                     System.Security.Cryptography.Oid oid = new System.Security.Cryptography.Oid(x509Obj.SignatureAlgorithm.ObjectID.ToString());
-                    tac.SignatureAlgoritam = string.IsNullOrEmpty(oid.FriendlyName) == true ? oid.Value : oid.FriendlyName;
+                    tac.SignatureAlgoritam = string.IsNullOrEmpty(oid.FriendlyName) ? oid.Value : oid.FriendlyName;
 
                 }
                 catch

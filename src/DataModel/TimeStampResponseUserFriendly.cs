@@ -5,7 +5,6 @@ using Org.BouncyCastle.Asn1.Tsp;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Crypto.Digests;
 using Org.BouncyCastle.X509;
-using Org.BouncyCastle.X509.Store;
 using System;
 
 namespace DataModel
@@ -31,7 +30,7 @@ namespace DataModel
         public void CreateUserFrindlyTimeStampResponse(Org.BouncyCastle.Tsp.TimeStampResponse timeStampResponse)
         {
             this.ResponseStatus = timeStampResponse.Status;
-            this.ResponseFailureInformation = timeStampResponse.GetFailInfo() != null ? ((DerBitString)timeStampResponse.GetFailInfo()).IntValue : -1;
+            this.ResponseFailureInformation = timeStampResponse.GetFailInfo() != null ? timeStampResponse.GetFailInfo().IntValue : -1;
             this.ResponseStatusString = timeStampResponse.GetStatusString();
 
             if (timeStampResponse.TimeStampToken != null)
@@ -43,7 +42,7 @@ namespace DataModel
                 this.TimeStampTokenInfo.GenerationTime = timeStampResponse.TimeStampToken.TimeStampInfo.GenTime;
                 this.TimeStampTokenInfo.Extensions = "Extensions Videti kako";
                 System.Security.Cryptography.Oid accOid = new System.Security.Cryptography.Oid(timeStampResponse.TimeStampToken.TimeStampInfo.MessageImprintAlgOid);
-                this.TimeStampTokenInfo.MessageImprintHashAlgoritm = string.IsNullOrEmpty(accOid.FriendlyName) == true ? NonStandardOidCollection.GetNonStandardOidFriendlyName(accOid.Value) : accOid.FriendlyName;
+                this.TimeStampTokenInfo.MessageImprintHashAlgoritm = string.IsNullOrEmpty(accOid.FriendlyName) ? NonStandardOidCollection.GetNonStandardOidFriendlyName(accOid.Value) : accOid.FriendlyName;
                 this.TimeStampTokenInfo.MessageImprintHashValue = BitConverter.ToString(timeStampResponse.TimeStampToken.TimeStampInfo.GetMessageImprintDigest()).Replace("-", ":");
                 this.TimeStampTokenInfo.MessageImprintHashValueByte = timeStampResponse.TimeStampToken.TimeStampInfo.GetMessageImprintDigest();
                 this.TimeStampTokenInfo.Nonce = timeStampResponse.TimeStampToken.TimeStampInfo.Nonce != null ? timeStampResponse.TimeStampToken.TimeStampInfo.Nonce.LongValue : 0;
@@ -55,18 +54,6 @@ namespace DataModel
                 this.TimingAttributesInfo = PopulateTimingAttributes(timeStampResponse);
                 this.TacInfoData = PopulateTacInfoData(timeStampResponse);
 
-                //Dobijanje certifikata TSA-a.
-                object certAsObject = null;
-                foreach (object it in ((IX509Store)timeStampResponse.TimeStampToken.GetCertificates("Collection")).GetMatches(timeStampResponse.TimeStampToken.SignerID))
-                { certAsObject = it; }
-
-                string TSTAlgorithm = "N/A";
-                System.Security.Cryptography.X509Certificates.X509Certificate2 certificate;
-                if (certAsObject != null)
-                {
-                    certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(((Org.BouncyCastle.X509.X509Certificate)certAsObject).GetEncoded());
-                    TSTAlgorithm = new System.Security.Cryptography.Oid(certificate.SignatureAlgorithm).FriendlyName;
-                }
                 SignerInformation tsaSignerInf = (SignerInformation)timeStampResponse.TimeStampToken.GetType().GetField("tsaSignerInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(timeStampResponse.TimeStampToken);
                 string timeStampTokenSignatureAlgorithm = "";
 
@@ -151,11 +138,11 @@ namespace DataModel
                 this.TimeStampTokenInfo.GenerationTime = timeStampToken.TimeStampInfo.GenTime;
                 this.TimeStampTokenInfo.Extensions = "Extensions Videti kako";
                 System.Security.Cryptography.Oid accOid = new System.Security.Cryptography.Oid(timeStampToken.TimeStampInfo.MessageImprintAlgOid);
-                this.TimeStampTokenInfo.MessageImprintHashAlgoritm = string.IsNullOrEmpty(accOid.FriendlyName) == true ? accOid.Value : accOid.FriendlyName;
+                this.TimeStampTokenInfo.MessageImprintHashAlgoritm = string.IsNullOrEmpty(accOid.FriendlyName) ? accOid.Value : accOid.FriendlyName;
                 this.TimeStampTokenInfo.MessageImprintHashValue = BitConverter.ToString(timeStampToken.TimeStampInfo.GetMessageImprintDigest()).Replace("-", ":");
                 this.TimeStampTokenInfo.Nonce = timeStampToken.TimeStampInfo.Nonce != null ? timeStampToken.TimeStampInfo.Nonce.LongValue : 0;
                 this.TimeStampTokenInfo.Ordering = timeStampToken.TimeStampInfo.IsOrdered;
-                this.TimeStampTokenInfo.TSACertificateSubjectName = this.TimeStampTokenInfo.TSACertificateSubjectName = timeStampToken.TimeStampInfo.Tsa != null ? timeStampToken.TimeStampInfo.Tsa.Name.ToString() : "N/A";
+                this.TimeStampTokenInfo.TSACertificateSubjectName = timeStampToken.TimeStampInfo.Tsa != null ? timeStampToken.TimeStampInfo.Tsa.Name.ToString() : "N/A";
                 this.TimeStampTokenInfo.TSAPolicyOID = timeStampToken.TimeStampInfo.Policy;
                 this.TimeStampTokenInfo.TSASerialNumber = timeStampToken.TimeStampInfo.SerialNumber.ToString();
 
@@ -163,18 +150,6 @@ namespace DataModel
                 this.TimingAttributesInfo = PopulateTimingAttributes(timeStampToken);
                 this.TacInfoData = PopulateTacInfoData(timeStampToken);
 
-                //Dobijanje certifikata TSA-a.
-                object certAsObject = null;
-                foreach (object it in ((IX509Store)timeStampToken.GetCertificates("Collection")).GetMatches(null))
-                { certAsObject = it; }
-
-                string TSTAlgorithm = "N/A";
-                System.Security.Cryptography.X509Certificates.X509Certificate2 certificate;
-                if (certAsObject != null)
-                {
-                    certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(((Org.BouncyCastle.X509.X509Certificate)certAsObject).GetEncoded());
-                    TSTAlgorithm = new System.Security.Cryptography.Oid(certificate.SignatureAlgorithm).FriendlyName;
-                }
                 SignerInformation tsaSignerInf = (SignerInformation)timeStampToken.GetType().GetField("tsaSignerInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(timeStampToken);
                 string timeStampTokenSignatureAlgorithm = "";
 
@@ -276,7 +251,7 @@ namespace DataModel
                 {
                     Org.BouncyCastle.Asn1.X509.AttributeCertificate x509Obj = (Org.BouncyCastle.Asn1.X509.AttributeCertificate)x509V2AttributeCertificate.GetType().GetField("cert", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(x509V2AttributeCertificate);
                     System.Security.Cryptography.Oid oid = new System.Security.Cryptography.Oid(x509Obj.SignatureAlgorithm.ObjectID.ToString());
-                    tacInfo.SignatureAlgoritam = string.IsNullOrEmpty(oid.FriendlyName) == true ? oid.Value : oid.FriendlyName;
+                    tacInfo.SignatureAlgoritam = string.IsNullOrEmpty(oid.FriendlyName) ? oid.Value : oid.FriendlyName;
 
                 }
                 catch
@@ -313,7 +288,7 @@ namespace DataModel
                 {
                     Org.BouncyCastle.Asn1.X509.AttributeCertificate x509Obj = (Org.BouncyCastle.Asn1.X509.AttributeCertificate)x509V2AttributeCertificate.GetType().GetField("cert", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(x509V2AttributeCertificate);
                     System.Security.Cryptography.Oid oid = new System.Security.Cryptography.Oid(x509Obj.SignatureAlgorithm.ObjectID.ToString());
-                    tacInfo.SignatureAlgoritam = string.IsNullOrEmpty(oid.FriendlyName) == true ? oid.Value : oid.FriendlyName;
+                    tacInfo.SignatureAlgoritam = string.IsNullOrEmpty(oid.FriendlyName) ? oid.Value : oid.FriendlyName;
 
                 }
                 catch
