@@ -22,6 +22,7 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
+using Org.BouncyCastle.Asn1.Cmp;
 using System.Security.Cryptography;
 
 namespace TsaClientApplication
@@ -46,9 +47,7 @@ namespace TsaClientApplication
         /// <returns></returns>
         public static List<string> GetAvailableServerAddresses()
         {
-            var availableServers=new List<string>();
-            var tsaServerAddresses = (ConfigurationManager.AppSettings["TsaServerAddress"] ?? string.Empty).Split(';').ToList() ?? new List<string>();
-            return tsaServerAddresses;
+            return (ConfigurationManager.AppSettings["TsaServerAddress"] ?? string.Empty).Split(';').ToList();
         }
 
         /// <summary>
@@ -72,7 +71,7 @@ namespace TsaClientApplication
                 {
                     proxy = proxy + ":" + proxyPort;
                 }
-                return proxy ?? string.Empty;
+                return proxy;
             }
         }
 
@@ -134,8 +133,7 @@ namespace TsaClientApplication
             {
                 store.Open(OpenFlags.ReadOnly);
                 X509Certificate2 result = null;
-                X509Certificate2Collection collection = new X509Certificate2Collection();
-                collection = X509Certificate2UI.SelectFromCollection(store.Certificates, "Izbor sertifikata", "Izaberite elektronski sertifikat za pristup TSA serveru.", X509SelectionFlag.SingleSelection);
+                X509Certificate2Collection collection = X509Certificate2UI.SelectFromCollection(store.Certificates, "Izbor sertifikata", "Izaberite elektronski sertifikat za pristup TSA serveru.", X509SelectionFlag.SingleSelection);
                 if (collection.Count > 0)
                 {
                     result = collection[0];
@@ -174,7 +172,7 @@ namespace TsaClientApplication
         /// <returns></returns>
         public string GetTsaToken(string hashValue, string hashAlgoritm, long nonce, string OID, bool certReq,X509Certificate2 clientAuthentificationCertificate, string originalFileName, string selectedTsaServerAddress, Util.ClientAuthorizationType authorizationType,string userName,string password, out int statusValue)
         {
-            statusValue = 2;
+            statusValue = (int)Util.TimestampOperationStatus.Error;
 
             byte[] binaryHash = null;
             //Hash vrednost
@@ -223,25 +221,13 @@ namespace TsaClientApplication
                         break;
                 }
             }
-            //Nonce
-
-            var bnNonce = nonce;
-
-
             string reqPolicy = "";
             if (!string.IsNullOrEmpty(OID))
                 reqPolicy = OID;
 
-            var bolCertRequest = false;
-            if (certReq)
-                bolCertRequest = certReq;
-
             var reqgen = new TimeStampRequestGenerator();
 
-            if (bolCertRequest)
-                reqgen.SetCertReq(true);
-            else
-                reqgen.SetCertReq(false);
+            reqgen.SetCertReq(certReq);
 
             if (!string.IsNullOrEmpty(reqPolicy))
             {
@@ -253,8 +239,8 @@ namespace TsaClientApplication
             }
 
             TimeStampRequest request = null;
-            if (bnNonce != -1)
-                request = reqgen.Generate(tspHashAlgoritm, binaryHash, BigInteger.ValueOf(bnNonce));
+            if (nonce != -1)
+                request = reqgen.Generate(tspHashAlgoritm, binaryHash, BigInteger.ValueOf(nonce));
             else request = reqgen.Generate(tspHashAlgoritm, binaryHash);
 
             TimeStampRequest checkRequest = new TimeStampRequest(request.GetEncoded());
@@ -334,7 +320,7 @@ namespace TsaClientApplication
             HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
 
             if (httpResponse == null)
-                statusValue = 2;
+                statusValue = (int)Util.TimestampOperationStatus.Error;
             else
             {
                 Stream responseStream = new BufferedStream(httpResponse.GetResponseStream());
@@ -344,7 +330,7 @@ namespace TsaClientApplication
                 {
                     encodedToken = Convert.ToBase64String(response.GetEncoded());
                     response.Validate(request);
-                    if (response.Status == 0)
+                    if (response.Status == (int)PkiStatus.Granted)
                     {
                         statusValue = (int)Util.TimestampOperationStatus.Success;
                     }
@@ -368,7 +354,7 @@ namespace TsaClientApplication
 
         public TimeStampResponse GetTsaTokenObject(string hashValue, string hashAlgoritm, int nonce, string OID, bool certReq, out int statusValue)
         {
-            statusValue = 2;
+            statusValue = (int)Util.TimestampOperationStatus.Error;
             byte[] binaryHash = null;
             //Hash vrednost
             if (!string.IsNullOrEmpty(hashValue))
@@ -408,32 +394,20 @@ namespace TsaClientApplication
             //Return string
             TimeStampResponse response = null;
             string encodedToken = "";
-            //Nonce
-
-            var bnNonce = nonce;
-
-
             string reqPolicy = "";
             if (!string.IsNullOrEmpty(OID))
                 reqPolicy = OID;
 
-
-            var bolCertRequest = false;
-            bolCertRequest = certReq;
-
             var reqgen = new TimeStampRequestGenerator();
 
-            if (bolCertRequest)
-                reqgen.SetCertReq(true);
-            else
-                reqgen.SetCertReq(false);
+            reqgen.SetCertReq(certReq);
 
             if (!string.IsNullOrEmpty(reqPolicy))
                 reqgen.SetReqPolicy(reqPolicy);
 
             TimeStampRequest request = null;
-            if (bnNonce != -1)
-                request = reqgen.Generate(tspHashAlgoritm, binaryHash, BigInteger.ValueOf(bnNonce));
+            if (nonce != -1)
+                request = reqgen.Generate(tspHashAlgoritm, binaryHash, BigInteger.ValueOf(nonce));
             else request = reqgen.Generate(tspHashAlgoritm, binaryHash);
 
             ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(MyCertValidationCb);
@@ -453,7 +427,7 @@ namespace TsaClientApplication
             HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
 
             if (httpResponse == null)
-                statusValue = 2;
+                statusValue = (int)Util.TimestampOperationStatus.Error;
             else
             {
                 Stream responseStream = new BufferedStream(httpResponse.GetResponseStream());
@@ -463,7 +437,7 @@ namespace TsaClientApplication
                 {
                     response.Validate(request);
                     encodedToken = Convert.ToBase64String(response.GetEncoded());
-                    if (response.Status == 0)
+                    if (response.Status == (int)PkiStatus.Granted)
                     {
                         statusValue = (int)Util.TimestampOperationStatus.Success;
 
