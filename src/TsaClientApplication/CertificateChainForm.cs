@@ -193,9 +193,9 @@ namespace TsaClientApplication
         {
             if (certificate.Extensions["2.5.29.37"] != null)
             {
-                string enhBytes = certificate.Extensions["2.5.29.37"].Format(false);
+                string enhancedKeyUsage = certificate.Extensions["2.5.29.37"].Format(false);
                 //ako Enhanced Key Usage sadrzi 'Time Stamping'
-                if (enhBytes.IndexOf("1.3.6.1.5.5.7.3.8") < 0)
+                if (enhancedKeyUsage.IndexOf("1.3.6.1.5.5.7.3.8") < 0)
                 {
                     return false;
                 }
@@ -217,7 +217,7 @@ namespace TsaClientApplication
                     if (keyUsage.IndexOf("Certificate Signing, Off-line CRL Signing, CRL Signing (06)") >= 0)//(imam izdata ostalim)                      
                     {
                         typeOfCert = "CA";
-                        if (selectedCertificate.Subject.ToString() == selectedCertificate.Issuer.ToString())//self-signed                            
+                        if (selectedCertificate.Subject == selectedCertificate.Issuer)//self-signed                            
                             isRoot = true;                               
                     }
                                 
@@ -228,11 +228,11 @@ namespace TsaClientApplication
                 if (basicCons.IndexOf("Subject Type=CA") >= 0)//(imam izdata ostalim)                        
                 {
                     typeOfCert = "CA";
-                    if (selectedCertificate.Subject.ToString() == selectedCertificate.Issuer.ToString())//self-signed                            
+                    if (selectedCertificate.Subject == selectedCertificate.Issuer)//self-signed                            
                         isRoot = true;                            
                 }
             }
-            if (selectedCertificate.Subject.ToString() == selectedCertificate.Issuer.ToString())
+            if (selectedCertificate.Subject == selectedCertificate.Issuer)
             {
                 isRoot = true;
                 typeOfCert = "CA";
@@ -311,7 +311,7 @@ namespace TsaClientApplication
             if (load)
             {
                 treeView1.SelectedNode = null;
-                load = (false || !load);
+                load = false;
             }
         }
     }
