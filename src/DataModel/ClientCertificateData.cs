@@ -280,30 +280,30 @@ namespace DataModel
 
         public void GetDataFromSubjectName(string subjectName)
         {
-            int personCertificateTypeDigit = 3;
-            int organisationDigit = 4;
+            int personCertificateTypeLine = 3;
+            int organisationLine = 4;
             string[] splitString = subjectName.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
-            if (splitString.Count() > 3)
+            if (splitString.Count() > personCertificateTypeLine)
             {
-                if (splitString[personCertificateTypeDigit].StartsWith("OU"))
+                if (splitString[personCertificateTypeLine].StartsWith("OU"))
                 {
-                    PersonCertificateType = splitString[personCertificateTypeDigit].Split('=')[1];
+                    PersonCertificateType = splitString[personCertificateTypeLine].Split('=')[1];
                 }
             }
 
-            if (splitString.Count() > 4)
+            if (splitString.Count() > organisationLine)
             {
-                if (splitString[organisationDigit].StartsWith("OU"))
+                if (splitString[organisationLine].StartsWith("OU"))
                 {
-                    string testString = splitString[organisationDigit].Split('=')[1];
-                    if (testString.Length < 8)
+                    string organisationUnit = splitString[organisationLine].Split('=')[1];
+                    if (organisationUnit.Length < 8)
                     {
-                        OrganisationName = testString.Trim();
+                        OrganisationName = organisationUnit.Trim();
                     }
                     else
                     {
-                        OrganisationName = testString.Substring(0, testString.Length - 8).Trim();
-                        OrganisationCode = testString.Substring(testString.Length - 8);
+                        OrganisationName = organisationUnit.Substring(0, organisationUnit.Length - 8).Trim();
+                        OrganisationCode = organisationUnit.Substring(organisationUnit.Length - 8);
                     }
                 }
             }
