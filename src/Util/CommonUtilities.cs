@@ -42,11 +42,7 @@ namespace Util
 
             string strStatus = Enum.GetName(typeof(PkiStatus), int.Parse(status));
 
-            string str = "{0} ({1})";
-
-            str = string.Format(str, strStatus, status.ToString());
-
-            return str;
+            return string.Format("{0} ({1})", strStatus, status);
         }
 
         /// <summary>
